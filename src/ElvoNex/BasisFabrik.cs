@@ -1,6 +1,6 @@
 using System;
-using ElvoNex.Implementationen;
-using ElvoNex.GlobaleDefinitionen;
+using Implementationen;
+using GlobaleDefinitionen;
 
 namespace ElvoNex
 {

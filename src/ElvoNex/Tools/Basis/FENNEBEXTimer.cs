@@ -141,12 +141,12 @@ namespace ElvoNex.Tools.Basis
 			if (!this.LogAnzeigen)
 				return;
 
-			string pfadZumLogVerzeichnis = Directory.GetCurrentDirectory() + @".\Logs";
+			string pfadZumLogVerzeichnis = Path.Combine(Directory.GetCurrentDirectory(), "Logs");
 			if (!Directory.Exists(pfadZumLogVerzeichnis))
 				Directory.CreateDirectory(pfadZumLogVerzeichnis);
 
 			var datum = DateTime.Now.Date;
-			string dateiname = pfadZumLogVerzeichnis + $@"\TSETimer_{datum.Year}{datum.Month:00}{datum.Day:00}.LOG";
+			string dateiname = Path.Combine(pfadZumLogVerzeichnis, $"TSETimer_{datum.Year}{datum.Month:00}{datum.Day:00}.LOG");
 			using (StreamWriter sw = new StreamWriter(dateiname, true))
 			{
 				sw.WriteLine(DateTime.Now.ToString("dd.MM.yyyy HH:mm:ss:fff") + " " + mess);

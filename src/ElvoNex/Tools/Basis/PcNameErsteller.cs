@@ -1,5 +1,5 @@
-using ElvoNex.Implementationen;
-using ElvoNex.GlobaleDefinitionen.Extensions;
+using Implementationen;
+using GlobaleDefinitionen.Extensions;
 
 namespace ElvoNex.Tools.Basis
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using ElvoNex.GlobaleDefinitionen.Extensions;
+using GlobaleDefinitionen.Extensions;
 
 namespace ElvoNex.Tools.CsvExport
 {

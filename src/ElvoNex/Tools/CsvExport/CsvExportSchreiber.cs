@@ -4,14 +4,14 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using GlobaleDefinitionen.Extensions;
-using ElvoNex.Tools.Implementationen;
+using Implementationen;
 using System.Linq;
 using System.Text;
 using GlobaleDefinitionen;
 
 namespace ElvoNex.Tools.CsvExport
 {
-    using ElvoNex.Tools.Implementationen;
+    using Implementationen;
 
     #region openFENNEBEX
 

@@ -4,11 +4,11 @@ using System.IO;
 using System.Linq;
 
 using System.Text;
-using ElvoNex.Tools.Implementationen;
+using Implementationen;
 
 namespace ElvoNex.Tools.CsvExport
 {
-    using ElvoNex.Tools.Implementationen;
+    using Implementationen;
 
     #region openFENNEBEX
     /// <summary>

@@ -68,6 +68,7 @@ namespace ElvoNex.Tools.Dateisystem
         }
       }
 
+      fehlerInfo = String.Empty;
       return true;
     }
 

@@ -1,0 +1,9 @@
+namespace GlobaleDefinitionen
+{
+  /// <summary>
+  /// Result of the REST wrappers' calls.
+  /// </summary>
+  public class FehlerObjekt
+  {
+  }
+}
