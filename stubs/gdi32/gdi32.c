@@ -167,10 +167,6 @@ int BitBlt(void *hdcDst, int xDst, int yDst, int w, int h, void *hdcSrc, int xSr
 	}
 
 	/* Clip the block to both bitmaps. */
-	if (xDst < 0) { xSrc -= xDst; w += xDst; xDst = 0; }
-	if (yDst < 0) { ySrc -= yDst; h += yDst; yDst = 0; }
-	if (xSrc < 0) { xDst -= xSrc; w += xSrc; xSrc = 0; }
-	if (ySrc < 0) { yDst -= ySrc; h += ySrc; ySrc = 0; }
 	if (w > (int)zielBreite - xDst) w = (int)zielBreite - xDst;
 	if (w > (int)quellBreite - xSrc) w = (int)quellBreite - xSrc;
 	if (h > (int)zielHoehe - yDst) h = (int)zielHoehe - yDst;
