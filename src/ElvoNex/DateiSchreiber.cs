@@ -60,13 +60,14 @@ namespace ElvoNex
     #endregion
 
     /// <summary>
-    /// A bare file name gives an empty directory, which CreateDirectory rejects, so such a path
-    /// throws before writing.
+    /// A bare file name gives an empty directory, which is not created, so such a file is written
+    /// in the current directory.
     /// </summary>
     private void _ErstelleDateiverzeichnis(String datei)
     {
       var verzeichnis = _BestimmeVerzeichnis(datei);
-      ErstelleVerzeichnis(verzeichnis);
+      if (!String.IsNullOrEmpty(verzeichnis))
+        ErstelleVerzeichnis(verzeichnis);
     }
 
     public void ErstelleVerzeichnis(String verzeichnis)

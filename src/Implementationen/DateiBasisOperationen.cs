@@ -270,28 +270,31 @@ namespace Implementationen
     {
       var retryCount = 0;
 
-      var fileName = Path.GetRandomFileName();
-      fileName = Path.ChangeExtension(fileName, extension);
-
-      if (!String.IsNullOrEmpty(pfad))
-        fileName = Path.Combine(pfad, fileName);
-
-      try
+      while (true)
       {
-        // CreateNew fails if the name already exists, so an existing file is never overwritten.
-        using (new FileStream(fileName, FileMode.CreateNew)) {}
+        var fileName = Path.GetRandomFileName();
+        fileName = Path.ChangeExtension(fileName, extension);
 
-        return fileName;
-      }
-      catch (IOException ex)
-      {
-        // The counter starts at zero on every call and there is no loop, so this branch never
-        // throws; after a collision the unused name is returned.
-        if (++retryCount == 10)
-          throw new IOException("No unique temporary file name is available.", ex);
-      }
+        if (!String.IsNullOrEmpty(pfad))
+          fileName = Path.Combine(pfad, fileName);
 
-      return fileName;
+        try
+        {
+          // CreateNew fails if the name already exists, so an existing file is never overwritten.
+          using (new FileStream(fileName, FileMode.CreateNew)) {}
+
+          return fileName;
+        }
+        catch (IOException ex)
+        {
+          // A name collision is tried again with a new name, up to ten times; any other IO error,
+          // such as a missing folder, is passed on.
+          if (!File.Exists(fileName))
+            throw;
+          if (++retryCount == 10)
+            throw new IOException("No unique temporary file name is available.", ex);
+        }
+      }
     }
 
     #endregion

@@ -17,7 +17,9 @@ namespace Implementationen
       if (String.IsNullOrEmpty(dateiName))
         throw new Exception("Dateiname leer");
 
-      // Opening again replaces the field without closing the earlier stream.
+      // Opening again closes the earlier stream before replacing it.
+      if (_DateiStrom != null)
+        _DateiStrom.Close();
       _DateiStrom = new FileStream(dateiName, dateiModus, dateiZugriff);
     }
 

@@ -25,11 +25,13 @@ namespace Implementationen
     #region Implementation of IDateiWriter
 
     /// <summary>
-    /// Unlike the constructor, the name is not checked here, and an already open writer is replaced
-    /// without being closed.
+    /// Unlike the constructor, the name is not checked here; an already open writer is closed
+    /// before it is replaced.
     /// </summary>
     public void Initialisiere(String dateiName, Boolean anfuegen, Encoding encoding)
     {
+      if (_StreamWriter != null)
+        _StreamWriter.Dispose();
       _StreamWriter = new StreamWriter(dateiName, anfuegen, encoding);
     }
 

@@ -61,6 +61,10 @@ namespace ElvoNex.Tests
       using (var bild = _Skalierer.VerkleinereBild(datei, 500, 500, 1))
         Assert.Equal(new Size(400, 300), bild.Size);
 
+      // A portrait image is fitted to the height as well, and a narrow one is not enlarged.
+      using (var bild = _Skalierer.VerkleinereBild(_ErstelleJpeg("hoch.jpg", 30, 120), 100, 60, 100000))
+        Assert.Equal(new Size(15, 60), bild.Size);
+
       File.Copy(datei, _Pfad("foto.png"));
       Assert.Throws<NotImplementedException>(() => _Skalierer.VerkleinereBild(_Pfad("foto.png"), 100, 100, 1000));
     }

@@ -29,6 +29,14 @@ namespace ElvoNex.Tests
       }
     }
 
+    private class BetragWandler : CsvWandlerBasis<string, decimal?>
+    {
+      protected override decimal? _Wandle(string export)
+      {
+        return _ErmittleDecimalAus(export);
+      }
+    }
+
     private class SatzErsteller : CsvExportSatzErstellerBasis<Satz>
     {
       // A record without a number is left out.
@@ -68,6 +76,12 @@ namespace ElvoNex.Tests
       schreiber.VerschiebeCsvExport();
 
       Assert.Equal(new[] { "1;1.234,50;\"x\"", "2;0,50;\"x\"", "3;;\"x\"" }, File.ReadAllLines(datei));
+    }
+
+    [Fact]
+    public void Wandler_ExponentenSchreibweise()
+    {
+      Assert.Equal(0.002m, new BetragWandler().Wandle("2E-03"));
     }
 
     [Fact]

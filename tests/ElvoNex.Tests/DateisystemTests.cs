@@ -61,6 +61,7 @@ namespace ElvoNex.Tests
       Assert.Equal(_Verzeichnis, Path.GetDirectoryName(temp));
       Assert.Equal(".csv", Path.GetExtension(temp));
       Assert.True(File.Exists(temp));
+      Assert.Throws<DirectoryNotFoundException>(() => _Datei.ErstelleTemporaereDatei(_Pfad("fehlt"), "csv"));
 
       _Datei.ErstelleVerzeichnis(_Pfad("unter"));
       File.WriteAllText(_Pfad("unter", "jung.txt"), "");

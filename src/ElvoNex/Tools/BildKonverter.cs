@@ -67,10 +67,13 @@ namespace ElvoNex.Tools
 		{
 			Image bild = this._ByteArrayToImage(bildArray);
 			if (bild.Height > 250 || bild.Width > 250)
-				bild = this._ReduziereBildGroesse(bild, 250, 250);
+				using (var original = bild)
+					bild = this._ReduziereBildGroesse(original, 250, 250);
 			if (bild.PixelFormat != PixelFormat.Format8bppIndexed && bild.PixelFormat != PixelFormat.Format4bppIndexed)
-				bild = this._CopyToBpp(bild, 8);
-			return this._ImageToByteArray(bild);
+				using (var original = bild)
+					bild = this._CopyToBpp(original, 8);
+			using (bild)
+				return this._ImageToByteArray(bild);
 		}
 
 		/// <summary>
@@ -81,10 +84,13 @@ namespace ElvoNex.Tools
 		{
 			Image bild = this._ByteArrayToImage(bildArray);
 			if (bild.Height > 250 || bild.Width > 250)
-				bild = this._ReduziereBildGroesse(bild, 250, 250);
+				using (var original = bild)
+					bild = this._ReduziereBildGroesse(original, 250, 250);
 			if (bild.PixelFormat != PixelFormat.Format8bppIndexed && bild.PixelFormat != PixelFormat.Format4bppIndexed)
-				bild = this._CopyToBpp(bild, 8);
-			return this._GetBytesFromBitmap(this._ImageToByteArrayPng(bild));
+				using (var original = bild)
+					bild = this._CopyToBpp(original, 8);
+			using (bild)
+				return this._GetBytesFromBitmap(this._ImageToByteArrayPng(bild));
 		}
 
 		private string _GetBytesFromBitmap(byte[] bild)

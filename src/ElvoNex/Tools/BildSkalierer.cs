@@ -20,8 +20,8 @@ namespace ElvoNex.Tools
 
 		public void VerkleinereUndSpeichereBild(string dateiname, int maxWidth, int maxHeight, int maxBytes)
 		{
-			var bild = _ReduziereBildGroesse(dateiname, maxWidth, maxHeight, maxBytes);
-			this.SpeichereBild(bild, dateiname);
+			using (var bild = _ReduziereBildGroesse(dateiname, maxWidth, maxHeight, maxBytes))
+				this.SpeichereBild(bild, dateiname);
 		}
 
 		public Image VerkleinereBild(string dateiname, int maxWidth, int maxHeight, int maxBytes)
@@ -38,7 +38,7 @@ namespace ElvoNex.Tools
 			{
 				var size = originalImage.Size;
 				if (size.Width > maxWidth || size.Height > maxHeight)
-					size = _PasseGroesseAn(size, maxWidth);
+					size = _PasseGroesseAn(size, maxWidth, maxHeight);
 
 				using (Image resizedImage = new Bitmap(originalImage, size))
 				{
@@ -81,12 +81,12 @@ namespace ElvoNex.Tools
 			}
 		}
 
-		private static Size _PasseGroesseAn(Size size, int width)
+		private static Size _PasseGroesseAn(Size size, int width, int height)
 		{
-			// Keeps the aspect ratio at the given width, e.g. 4000x3000 to width 800 gives
-			// 800x600.
-			float verhaeltnis = (float)size.Height / (float)size.Width;
-			return new Size(width, Convert.ToInt32(width * verhaeltnis));
+			// Keeps the aspect ratio within the given width and height, e.g. 4000x3000 within
+			// 800x800 gives 800x600.
+			float verhaeltnis = Math.Min((float)width / size.Width, (float)height / size.Height);
+			return new Size(Convert.ToInt32(size.Width * verhaeltnis), Convert.ToInt32(size.Height * verhaeltnis));
 		}
 
 		private ImageCodecInfo _EncoderInfo(ImageFormat format)

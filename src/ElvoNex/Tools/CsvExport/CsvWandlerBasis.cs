@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
 
 namespace ElvoNex.Tools.CsvExport
@@ -95,9 +96,10 @@ namespace ElvoNex.Tools.CsvExport
 
             decimal wert;
 
-            // TryParse uses the current culture, so "2,5" reads as 2.5 under German settings; a
-            // value it cannot parse, such as an exponent, gives null instead of an exception.
-            return decimal.TryParse(stringWert, out wert) == false
+            // TryParse uses the current culture, so "2,5" reads as 2.5 under German settings, and
+            // accepts an exponent such as "2,0E-03"; a value it cannot parse gives null instead of
+            // an exception.
+            return decimal.TryParse(stringWert, NumberStyles.Number | NumberStyles.AllowExponent, CultureInfo.CurrentCulture, out wert) == false
                 ? (decimal?)null
                 : wert;
         }
