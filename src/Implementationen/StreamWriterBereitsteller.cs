@@ -30,8 +30,7 @@ namespace Implementationen
     /// </summary>
     public void Initialisiere(String dateiName, Boolean anfuegen, Encoding encoding)
     {
-      if (_StreamWriter != null)
-        _StreamWriter.Dispose();
+      Dispose();
       _StreamWriter = new StreamWriter(dateiName, anfuegen, encoding);
     }
 
