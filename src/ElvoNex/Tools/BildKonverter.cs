@@ -90,10 +90,10 @@ namespace ElvoNex.Tools
 				using (var original = bild)
 					bild = this._CopyToBpp(original, 8);
 			using (bild)
-				return this._GetBytesFromBitmap(this._ImageToByteArrayPng(bild));
+				return this._ByteArrayToBase64String(this._ImageToByteArrayPng(bild));
 		}
 
-		private string _GetBytesFromBitmap(byte[] bild)
+		private string _ByteArrayToBase64String(byte[] bild)
 		{
 			return Convert.ToBase64String(bild);
 		}
@@ -117,16 +117,16 @@ namespace ElvoNex.Tools
 			if (image.Width > maxWidth)
 				ratioX = maxWidth / image.Width;
 			double ratio = Math.Min(ratioX, ratioY);
-			var higher = Convert.ToInt32(image.Height * ratio);
+			var height = Convert.ToInt32(image.Height * ratio);
 			var width = Convert.ToInt32(image.Width * ratio);
 
-			Bitmap bitmap = new Bitmap(width, higher);
+			Bitmap bitmap = new Bitmap(width, height);
 			bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
 			using (Graphics graphic = Graphics.FromImage(bitmap))
 			{
 				graphic.Clear(Color.Transparent);
 				graphic.InterpolationMode = InterpolationMode.HighQualityBicubic;
-				graphic.DrawImage(image, new Rectangle(0, 0, width, higher));
+				graphic.DrawImage(image, new Rectangle(0, 0, width, height));
 			}
 			return bitmap;
 		}
@@ -194,8 +194,7 @@ namespace ElvoNex.Tools
 			int h = source.Height;
 			IntPtr hbm = source.GetHbitmap(); // this is the ORIGINAL
 
-			BITMAPINFO bi;
-			bi = new BITMAPINFO();
+			BITMAPINFO bi = new BITMAPINFO();
 			bi.biSize = 40; // BITMAPINFOHEADER
 			bi.biWidth = w;
 			bi.biHeight = h;
@@ -224,7 +223,7 @@ namespace ElvoNex.Tools
 			else
 			{
 				// Builds a linear grey ramp so palette index i holds grey level i.
-				for (int i = 0; i < (long)ncols; ++i)
+				for (int i = 0; i < ncols; ++i)
 				{
 					bi.cols[i] = MAKERGB(i, i, i);
 				}
