@@ -58,22 +58,21 @@ namespace ElvoNex.Tools
 					// Re-encodes at quality 100, 90, 80 and so on until the output fits maxBytes
 					// or stops shrinking compared with the previous attempt.
 					var quality = 100;
-					long saver = 0;
+					long vorherigeLaenge = 0;
 					while (true)
 					{
 						encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, quality);
 						using (var neuesBild = new MemoryStream())
 						{
 							resizedImage.Save(neuesBild, imageCodecInfo, encoderParameters);
-							if (neuesBild.Length <= maxBytes || (saver > 0 && saver <= neuesBild.Length))
+							if (neuesBild.Length <= maxBytes || (vorherigeLaenge > 0 && vorherigeLaenge <= neuesBild.Length))
 							{
 								// The bytes are copied into a new stream because the using block
 								// disposes neuesBild before the image is returned.
-								var ergebnisBild = Image.FromStream(new MemoryStream(neuesBild.ToArray()));
-								return ergebnisBild;
+								return Image.FromStream(new MemoryStream(neuesBild.ToArray()));
 							}
 							else
-								saver = neuesBild.Length;
+								vorherigeLaenge = neuesBild.Length;
 						}
 						quality -= 10;
 					}
@@ -107,7 +106,7 @@ namespace ElvoNex.Tools
 
 		public Image GetThumbnail(Image imgFullSize, double nScalePercentage)
 		{
-			// If image is < 100% or > 1%, throw an exception
+			// A percentage outside 0.01 to 99.99 throws an exception
 			if (nScalePercentage < 0.01 || nScalePercentage > 99.99)
 				throw new ArgumentException("Scale percentage must be between 0.01 and 99.99");
 
@@ -159,12 +158,10 @@ namespace ElvoNex.Tools
 
 			// The height is set to exactly nPixelSize, while the width uses the truncated
 			// percentage.
-			int nNew90PercentValue = (int)(nPixelSize);
-
 			int nTempWidth = (int)(imgFullSize.Width *
 				(nNewAbsoluteSizePercentage / 100.00));
 
-			return this.GetThumbnail(imgFullSize, nTempWidth, nNew90PercentValue);
+			return this.GetThumbnail(imgFullSize, nTempWidth, nPixelSize);
 		}
 
 		public Image GetThumbnail(string strFilename, int nPixelSize,

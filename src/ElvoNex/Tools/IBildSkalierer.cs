@@ -11,10 +11,10 @@ namespace ElvoNex.Tools
         Image HoleBild(string pfad);
         void SpeichereBild(Image bild, string pfad);
         /// <summary>
-        /// Shrinks the file to the given pixel and kilobyte limits and writes the result back.
+        /// Shrinks the file to the given pixel and byte limits and writes the result back.
         /// </summary>
-        void VerkleinereUndSpeichereBild(string dateiname, int maxWidth, int maxHeight, int maxKBytes);
-        Image VerkleinereBild(string dateiname, int maxWidth, int maxHeight, int maxKBytes);
+        void VerkleinereUndSpeichereBild(string dateiname, int maxWidth, int maxHeight, int maxBytes);
+        Image VerkleinereBild(string dateiname, int maxWidth, int maxHeight, int maxBytes);
         /// <summary>
         /// Percentage overloads scale both sides by the same factor.
         /// </summary>
