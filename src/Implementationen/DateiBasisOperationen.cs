@@ -216,8 +216,8 @@ namespace Implementationen
     /// </summary>
     public bool ErstelleLeereDatei(String dateiname)
     {
-      var fileStream = new FileInfo(dateiname);
-      var fileWriter = fileStream.Create();
+      var fileInfo = new FileInfo(dateiname);
+      var fileWriter = fileInfo.Create();
       fileWriter.Close();
 
       return File.Exists(dateiname);

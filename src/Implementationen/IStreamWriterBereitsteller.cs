@@ -12,6 +12,6 @@ namespace Implementationen
         /// <summary>
         /// With anfuegen true, lines are appended to an existing file.
         /// </summary>
-        void Initialisiere(string dateiName, bool anfuegen, System.Text.Encoding @default);
+        void Initialisiere(string dateiName, bool anfuegen, System.Text.Encoding encoding);
     }
 }
